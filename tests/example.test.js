@@ -13,6 +13,14 @@ async function call(name, text = '') {
   return page.textContent('#out');
 }
 
+async function drag(selector, dx, dy = 0) {
+  const { x, y, width, height } = await page.locator(selector).boundingBox();
+  await page.mouse.move(x + width - 2, y + height - 5);
+  await page.mouse.down();
+  await page.mouse.move(x + width - 2 + dx, y + height - 5 + dy);
+  await page.mouse.up();
+}
+
 before(async () => {
   server = spawn('dotnet', ['run', '--no-build', '--project', 'example', '--urls', url], { detached: true });
   while (!await fetch(url).catch(() => null)) await new Promise(resolve => setTimeout(resolve, 300));
@@ -60,4 +68,38 @@ test('J5 combo boxes', async () => {
   assert.equal(await page.textContent('#child'), 'A1');
   await page.selectOption('#father', 'b');
   assert.equal(await page.textContent('#child'), 'B1');
+});
+
+test('J6 paste', async () => {
+  const paste = file => page.evaluate(file => {
+    const data = new DataTransfer();
+    file ? data.items.add(new File(['x'], file)) : data.setData('text/plain', 'x');
+    drop.dispatchEvent(new ClipboardEvent('paste', { clipboardData: data }));
+    return document.querySelector('[type=file]').files.length;
+  }, file);
+  await paste('pasted.txt');
+  await page.waitForSelector('#out:text-is("pasted.txt")');
+  assert.equal(await paste(), 1);
+});
+
+test('J7 drag', async () => {
+  const translates = () => page.$$eval('.modal, .confirm', boxes => boxes.map(box => box.style.translate));
+  await call('DragAndDropModal', 'modal');
+  await drag('.modal', 50);
+  await drag('.modal h3', 40, -20);
+  await call('DragAndDropConfirm', 'confirm');
+  await drag('.confirm', 30);
+  assert.deepEqual(await translates(), ['40px -20px', '30px']);
+  await call('RestoreTranslateByClassName', 'modal');
+  assert.deepEqual(await translates(), ['', '30px']);
+});
+
+test('J8 resize', async () => {
+  await call('Resizable', 'box');
+  assert.equal(await page.$eval('.box', box => getComputedStyle(box).resize), 'both');
+  const width = () => page.$eval('.column', cell => cell.offsetWidth);
+  const before = await width();
+  await call('ResizableColumn', 'column');
+  await drag('.column', 50);
+  assert.equal(await width(), before + 50);
 });
