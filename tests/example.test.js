@@ -28,7 +28,7 @@ before(async () => {
 });
 
 beforeEach(async () => {
-  page = await browser.newPage();
+  page = await browser.newPage({ permissions: ['clipboard-read', 'clipboard-write'] });
   calls = 0;
   await page.goto(url);
   await page.waitForFunction(() => document.body.innerHTML.includes('<!--!-->'));
@@ -102,4 +102,36 @@ test('J8 resize', async () => {
   await call('ResizableColumn', 'column');
   await drag('.column', 50);
   assert.equal(await width(), before + 50);
+});
+
+test('J9 prompt', async () => {
+  page.once('dialog', dialog => dialog.accept('Ana'));
+  assert.equal(await call('Prompt', 'Name'), 'Ana');
+  page.once('dialog', dialog => dialog.dismiss());
+  assert.equal(await call('Prompt', 'Name'), '');
+});
+
+test('J10 notification', async () => {
+  await call('Notification', '<b>S</b>');
+  const box = page.locator('.pelremex-notification.note');
+  assert.equal(await box.textContent(), '<b>S</b>');
+  assert.equal(await box.locator('i.icon, progress').count(), 2);
+  await box.waitFor({ state: 'detached' });
+});
+
+test('J11 clipboard', async () => {
+  assert.equal(await call('CopyToClipboard', 'copied'), 'True');
+  assert.equal(await page.evaluate(() => navigator.clipboard.readText()), 'copied');
+});
+
+test('J12 idle timer', async () => {
+  await call('IdleTimer', '500');
+  assert.ok(await page.evaluate(() => localStorage.pelremex));
+  await page.waitForSelector('#out:text-is("idle")');
+});
+
+test('J13 download', async () => {
+  const [download] = await Promise.all([page.waitForEvent('download'), call('SaveAs', 'data')]);
+  assert.equal(download.suggestedFilename(), 'example.txt');
+  assert.equal(require('node:fs').readFileSync(await download.path(), 'utf8'), 'data');
 });
