@@ -1,3 +1,4 @@
+using Microsoft.Extensions.FileProviders;
 using Pelremex.JSInterop.Base;
 using Pelremex.JSInterop.Example;
 
@@ -7,6 +8,7 @@ builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddScoped<PelremexJSInterop>();
 
 var app = builder.Build();
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.GetFullPath("../node_modules/quill/dist")), RequestPath = "/quill" });
 app.UseAntiforgery();
 app.MapStaticAssets();
 app.MapRazorComponents<App>().AddInteractiveServerRenderMode();

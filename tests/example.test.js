@@ -31,7 +31,7 @@ beforeEach(async () => {
   page = await browser.newPage({ permissions: ['clipboard-read', 'clipboard-write'] });
   calls = 0;
   await page.goto(url);
-  await page.waitForFunction(() => document.body.innerHTML.includes('<!--!-->'));
+  await page.waitForSelector('.ql-editor');
 });
 
 after(() => {
@@ -134,4 +134,13 @@ test('J13 download', async () => {
   const [download] = await Promise.all([page.waitForEvent('download'), call('SaveAs', 'data')]);
   assert.equal(download.suggestedFilename(), 'example.txt');
   assert.equal(require('node:fs').readFileSync(await download.path(), 'utf8'), 'data');
+});
+
+test('J14 Quill', async () => {
+  await call('LoadQuillContent', '{"ops":[{"insert":"A\\n"}]}');
+  assert.equal(await call('GetText'), 'A\n');
+  await call('LoadQuillHTMLContent', '<p><em>B</em></p>');
+  assert.equal(await call('GetHTML'), '<p><em>B</em></p>');
+  await call('InsertQuillText', 'C');
+  assert.equal(await call('GetContent'), '{"ops":[{"attributes":{"italic":true},"insert":"CB"},{"insert":"\\n"}]}');
 });
