@@ -9,7 +9,7 @@ namespace Pelremex.JSInterop.Base
     public class PelremexJSInterop(IJSRuntime jsRuntime) : IAsyncDisposable
     {
         private readonly Lazy<Task<IJSObjectReference>> moduleTask = new(()
-            => jsRuntime.InvokeAsync<IJSObjectReference>("import", $"/_content/Pelremex.JSInterop.Base/js/pelremexJSInterop.min.js").AsTask());
+            => jsRuntime.InvokeAsync<IJSObjectReference>("import", "/_content/Pelremex.JSInterop.Base/js/pelremexJSInterop.min.js").AsTask());
 
         public async ValueTask RemoveAllOcurrencesSelectorID(string selector)
         {
