@@ -140,8 +140,8 @@ namespace Pelremex.JSInterop.Base
         public async ValueTask<dynamic> InsertQuillImage(ElementReference quillElement, string imageURL)
             => await (await moduleTask.Value).InvokeAsync<dynamic>("InsertQuillImage", quillElement, imageURL);
 
-        public async ValueTask<dynamic> InsertQuillVideo(ElementReference quillElement, string imageURL)
-            => await (await moduleTask.Value).InvokeAsync<dynamic>("InsertQuillVideo", quillElement, imageURL);
+        public async ValueTask<dynamic> InsertQuillVideo(ElementReference quillElement, string videoURL)
+            => await (await moduleTask.Value).InvokeAsync<dynamic>("InsertQuillVideo", quillElement, videoURL);
 
         public async ValueTask<dynamic> EnableQuillEditor(ElementReference quillElement, bool mode)
             => await (await moduleTask.Value).InvokeAsync<dynamic>("EnableQuillEditor", quillElement, mode);
