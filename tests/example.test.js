@@ -39,14 +39,14 @@ after(() => {
   process.kill(-server.pid);
 });
 
-test('J2 ids and classes', async () => {
+test('ids and classes', async () => {
   await call('AddIdByClase', 'item first');
   await call('SetClassBySelector', '#first big');
   await call('RemoveAllOcurrencesSelectorID', 'li');
   assert.equal(await page.innerHTML('ul'), '<li class="big">One</li><li class="item">Two</li>');
 });
 
-test('J3 queries', async () => {
+test('queries', async () => {
   assert.equal(await call('CountElementExistToHTML', '.item'), '2');
   assert.equal(await call('GetWidthBySelector', '.box'), '120');
   assert.equal(await call('GetHeightBySelector', '.none'), '0');
@@ -54,7 +54,7 @@ test('J3 queries', async () => {
   assert.ok(await page.$('#target:focus'));
 });
 
-test('J4 references', async () => {
+test('references', async () => {
   await call('EnableNavButton', 'false');
   assert.ok(await page.isDisabled('#nav'));
   await call('EnableNavButton', 'true');
@@ -63,14 +63,14 @@ test('J4 references', async () => {
   assert.equal(await page.inputValue('#target'), 'typed');
 });
 
-test('J5 combo boxes', async () => {
+test('combo boxes', async () => {
   await call('ParentComboBox', '#father #child');
   assert.equal(await page.textContent('#child'), 'A1');
   await page.selectOption('#father', 'b');
   assert.equal(await page.textContent('#child'), 'B1');
 });
 
-test('J6 paste', async () => {
+test('paste', async () => {
   const paste = file => page.evaluate(file => {
     const data = new DataTransfer();
     file ? data.items.add(new File(['x'], file)) : data.setData('text/plain', 'x');
@@ -82,7 +82,7 @@ test('J6 paste', async () => {
   assert.equal(await paste(), 1);
 });
 
-test('J7 drag', async () => {
+test('drag', async () => {
   const translates = () => page.$$eval('.modal, .confirm', boxes => boxes.map(box => box.style.translate));
   await call('DragAndDropModal', 'modal');
   await drag('.modal', 50);
@@ -94,7 +94,7 @@ test('J7 drag', async () => {
   assert.deepEqual(await translates(), ['', '30px']);
 });
 
-test('J8 resize', async () => {
+test('resize', async () => {
   await call('Resizable', 'box');
   assert.equal(await page.$eval('.box', box => getComputedStyle(box).resize), 'both');
   const width = () => page.$eval('.column', cell => cell.offsetWidth);
@@ -104,14 +104,14 @@ test('J8 resize', async () => {
   assert.equal(await width(), before + 50);
 });
 
-test('J9 prompt', async () => {
+test('prompt', async () => {
   page.once('dialog', dialog => dialog.accept('Ana'));
   assert.equal(await call('Prompt', 'Name'), 'Ana');
   page.once('dialog', dialog => dialog.dismiss());
   assert.equal(await call('Prompt', 'Name'), '');
 });
 
-test('J10 notification', async () => {
+test('notification', async () => {
   await call('Notification', '<b>S</b>');
   const box = page.locator('.pelremex-notification.note');
   assert.equal(await box.textContent(), '<b>S</b>');
@@ -119,24 +119,24 @@ test('J10 notification', async () => {
   await box.waitFor({ state: 'detached' });
 });
 
-test('J11 clipboard', async () => {
+test('clipboard', async () => {
   assert.equal(await call('CopyToClipboard', 'copied'), 'True');
   assert.equal(await page.evaluate(() => navigator.clipboard.readText()), 'copied');
 });
 
-test('J12 idle timer', async () => {
+test('idle timer', async () => {
   await call('IdleTimer', '500');
   assert.ok(await page.evaluate(() => localStorage.pelremex));
   await page.waitForSelector('#out:text-is("idle")');
 });
 
-test('J13 download', async () => {
+test('download', async () => {
   const [download] = await Promise.all([page.waitForEvent('download'), call('SaveAs', 'data')]);
   assert.equal(download.suggestedFilename(), 'example.txt');
   assert.equal(require('node:fs').readFileSync(await download.path(), 'utf8'), 'data');
 });
 
-test('J14 Quill', async () => {
+test('Quill', async () => {
   await call('LoadQuillContent', '{"ops":[{"insert":"A\\n"}]}');
   assert.equal(await call('GetText'), 'A\n');
   await call('LoadQuillHTMLContent', '<p><em>B</em></p>');
